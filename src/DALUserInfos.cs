@@ -1,0 +1,149 @@
+using System;
+using System.Data.SqlClient;
+using System.Collections.Generic;
+using Fas.Model;
+using Fas.IDAL;
+using Fas.DBUtility;
+
+namespace Fas.DAL.SQLServer
+{
+	/// <summary>
+	/// 数据访问类:UserInfosOperation
+	/// </summary>
+    public class DALUserInfos : IDALUserInfos
+	{
+        #region Fields
+        private string strSql = null;
+        private SqlDataReader sdr = null;
+        SqlDBOperator sqlDBServer = new SqlDBOperator(Common.SqlCnn);
+        #endregion
+
+
+        /// <summary>
+        /// Reads one page of main posts ordered by update time, then loads each post's author, that
+        /// author's main posts and their replies. Uses one to three queries per post.
+        /// </summary>
+        public IList<UserInfos> GetByUpdate(int nStart, int nCount, int dayCount,out int nTotal)
+        {
+            IList<UserInfos> userInfos = new List<UserInfos>();
+            UserInfos user = null;
+            DALMainPost mp = new DALMainPost();
+            DALReplyPost rp = new DALReplyPost();
+            DALAuthor author = new DALAuthor();
+            IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
+            // The total from GetByUpdateTime is thrown away, and nTotal is recounted as the number
+            // of users added to this page.
+            nTotal = 0;
+            foreach (MainPost t_mp in lmp)
+                        {
+                user = new UserInfos();
+                user.userInfo = author.GetById(t_mp.AuthorId);
+                user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
+                user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
+                // Contains uses UserInfos equality. Each UserInfos is newly created, so duplicate
+                // authors are merged only if that type overrides Equals.
+                if (!userInfos.Contains(user))
+                {
+                    userInfos.Add(user);
+                    nTotal++;
+                }
+                    }
+            return userInfos;
+                }
+
+        /// <summary>
+        /// The forum filter runs after paging, so a page can return fewer than nCount users, or
+        /// none, even when more posts in that forum exist.
+        /// </summary>
+        public IList<UserInfos> GetByUpdate(int nStart, int nCount, int dayCount, int forumId, out int nTotal)
+                {
+            IList<UserInfos> userInfos = new List<UserInfos>();
+            UserInfos user = null;
+            DALMainPost mp = new DALMainPost();
+            DALReplyPost rp = new DALReplyPost();
+            DALAuthor author = new DALAuthor();
+            IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
+            nTotal = 0;
+            foreach (MainPost t_mp in lmp)
+                {
+                if (t_mp.ForumId == forumId)
+                {
+                    user = new UserInfos();
+                    user.userInfo = author.GetById(t_mp.AuthorId);
+                    user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
+                    user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
+                    if (!userInfos.Contains(user))
+                    {
+                        userInfos.Add(user);
+                        nTotal++;
+                    }
+                }
+            }
+            return userInfos;
+            }
+
+        public IList<UserInfos> GetByPostCount(int nStart, int nCount, int dayCount, out int nTotal)
+        {
+            List<UserInfos> userInfos = new List<UserInfos>();
+            UserInfos user = null;
+            DALMainPost mp = new DALMainPost();
+            DALReplyPost rp = new DALReplyPost();
+            DALAuthor author = new DALAuthor();
+            // Posts are fetched by update time and sorted afterwards. Only the users on the
+            // fetched page are ordered by post count; this is not a global ranking.
+            IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
+            nTotal = 0;
+            foreach (MainPost t_mp in lmp)
+            {
+                user = new UserInfos();
+                user.userInfo = author.GetById(t_mp.AuthorId);
+                user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
+                user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
+                if (!userInfos.Contains(user))
+                {
+                    userInfos.Add(user);
+                    nTotal++;
+                }
+            }
+            // List.Sort is not stable, so users with equal post counts may come back in any order.
+            userInfos.Sort(new UserInfosPostCountComparer());
+            return userInfos;
+        }
+
+        public IList<UserInfos> GetByPostCount(int nStart, int nCount, int dayCount, int forumId, out int nTotal)
+        {
+            List<UserInfos> userInfos = new List<UserInfos>();
+            UserInfos user = null;
+            DALMainPost mp = new DALMainPost();
+            DALReplyPost rp = new DALReplyPost();
+            DALAuthor author = new DALAuthor();
+            IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
+            nTotal = 0;
+            foreach (MainPost t_mp in lmp)
+            {
+                if (t_mp.ForumId == forumId)
+                {
+                    user = new UserInfos();
+                    user.userInfo = author.GetById(t_mp.AuthorId);
+                    user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
+                    user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
+                    // Unlike the other overloads, this one adds a user for every matching post, so
+                    // an author with three posts on the page appears three times and is counted
+                    // three times.
+                    userInfos.Add(user);
+                    nTotal++;
+                }
+            }
+            userInfos.Sort(new UserInfosPostCountComparer());
+        return userInfos;
+    }
+    
+        public IList<UserInfos> GetAllUsers()
+        {
+            // Always returns an empty list; no query is run.
+            List<UserInfos> list = new List<UserInfos>();
+            UserInfos user = null;
+			return list;
+        }
+    }
+}

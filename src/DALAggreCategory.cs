@@ -235,9 +235,7 @@ namespace Fas.DAL.SQLServer
             // parse the same way.
             strSql = "Select count(*) from MainPost where PostUpdateTime > '" +
                 bfDateTime + "' " + sql;
-            // The count is read through ExecuteNonQuery, so nTotal is whatever that wrapper
-            // returns for a SELECT.
-            nTotal = sqlDBServer.ExecuteNonQuery(strSql);
+            nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
             int pageEndIndex = (nStart + nCount);
             // The inner query takes the top nStart+nCount rows by views; the outer query then
             // takes nCount of those with no ORDER BY. For example, with nStart 20 and nCount 10,

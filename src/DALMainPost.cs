@@ -450,7 +450,7 @@ namespace Fas.DAL.SQLServer
 				+ " * from(select top "
 				+ endNum.ToString()
 				+ "* from MainPost where PostUpdateTime > '" + spanDate
-				+ "' ORDER BY PostReplyCount DESC"
+				+ "' ORDER BY mainPostReplyCount DESC"
 				+ ") DERIVEDTBL";
 			sdr = sqlDBServer.ExecuteReader(strSql);
 			if (sdr == null)

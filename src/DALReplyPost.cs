@@ -22,12 +22,37 @@ namespace Fas.DAL.SQLServer
 
         public IList<ReplyPost> GetByMainPostId(int mainPostId)
         {
-            IList<ReplyPost> lResult = new List<ReplyPost>();
-            ReplyPost replyPost = null;
             // The PostId column is matched against mainPostId. The int value is put straight into
             // a quoted literal.
             strSql = "Select * from ReplyPost where PostId='" + mainPostId + "'";
             sdr = sqlDBServer.ExecuteReader(strSql);
+            return ReadReplyPosts();
+        }
+        #endregion
+
+        #region IDALReplyPost Members
+
+
+        /// <summary>
+        /// Returns the replies one author wrote, read the same way as GetByMainPostId.
+        /// </summary>
+        public IList<Fas.Model.ReplyPost> GetByAuthorId(int authorId)
+        {
+            strSql = "Select * from ReplyPost where AuthorId=@AuthorId";
+            sdr = sqlDBServer.ExecuteReader(strSql,
+                sqlDBServer.CreateNewParam("@AuthorId", SqlDbType.Int, authorId));
+            return ReadReplyPosts();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Reads every reply row of sdr, then closes it.
+        /// </summary>
+        private IList<ReplyPost> ReadReplyPosts()
+        {
+            IList<ReplyPost> lResult = new List<ReplyPost>();
+            ReplyPost replyPost = null;
             while (sdr.Read())
             {
                 // The second constructor argument is always an empty string here. Each later
@@ -55,19 +80,5 @@ namespace Fas.DAL.SQLServer
             sdr.Dispose();
             return lResult;
         }
-        #endregion
-
-        #region IDALReplyPost Members
-
-
-        /// <summary>
-        /// Always returns null. Callers that store this result get null rather than an empty list.
-        /// </summary>
-        public IList<Fas.Model.ReplyPost> GetByAuthorId(int authorId)
-        {
-            return null;
-        }
-
-        #endregion
     }
 }

@@ -127,22 +127,34 @@ namespace Fas.DAL.SQLServer
                     user.userInfo = author.GetById(t_mp.AuthorId);
                     user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
                     user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
-                    // Unlike the other overloads, this one adds a user for every matching post, so
-                    // an author with three posts on the page appears three times and is counted
-                    // three times.
-                    userInfos.Add(user);
-                    nTotal++;
+                    if (!userInfos.Contains(user))
+                    {
+                        userInfos.Add(user);
+                        nTotal++;
+                    }
                 }
             }
             userInfos.Sort(new UserInfosPostCountComparer());
         return userInfos;
     }
     
+        /// <summary>
+        /// One UserInfos per author, with that author's main posts and replies.
+        /// </summary>
         public IList<UserInfos> GetAllUsers()
         {
-            // Always returns an empty list; no query is run.
             List<UserInfos> list = new List<UserInfos>();
             UserInfos user = null;
+            DALMainPost mp = new DALMainPost();
+            DALReplyPost rp = new DALReplyPost();
+            foreach (Author author in new DALAuthor().GetAll())
+            {
+                user = new UserInfos();
+                user.userInfo = author;
+                user.mainPost = mp.GetByAuthor(author.AuthorId);
+                user.replyPost = rp.GetByAuthorId(author.AuthorId);
+                list.Add(user);
+            }
 			return list;
         }
     }

@@ -57,5 +57,16 @@ namespace Fas.Tests
                 dal.Delete(5);
             }
         }
+
+        [Fact]
+        public void ForumsAndCategoriesOfANode()
+        {
+            DALAggreCategory dal = new DALAggreCategory();
+            Forum forum = dal.GetForums(1).Single();
+            Assert.Equal(1, forum.ForumId);
+            Assert.Equal("Tech Forum", forum.ForumName);
+            Assert.Equal(new[] { 10, 11 }, dal.GetCategories(1).Select(c => c.CategoryId));
+            Assert.Equal(new[] { 20 }, dal.GetCategories(2).Select(c => c.CategoryId));
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace Fas.Tests
             Insert("Author", 103, 2, "bob", "a103");
             Insert("MainPost", 1000, 10, 1, 100, "Indexes", "How do indexes work?", 50, 2, now.AddDays(-5), now.AddDays(-1), now.AddDays(-1));
             Insert("MainPost", 1001, 11, 1, 100, "Generics", "Why generics?", 10, 5, now.AddDays(-6), now.AddDays(-2), now.AddHours(-2));
-            Insert("MainPost", 1002, 20, 2, 101, "O'Reilly books", "Which one first?", 30, 1, now.AddDays(-4), now.AddDays(-3), now.AddDays(-3));
+            Insert("MainPost", 1002, 20, 2, 101, "O'Reilly books", "Which one first?", 30, 1, now.AddDays(-4), now.AddHours(-12), now.AddDays(-3));
             Insert("MainPost", 1003, 10, 1, 102, "Old thread", "Long ago", 99, 9, now.AddDays(-40), now.AddDays(-30), now.AddDays(-30));
             Insert("ReplyPost", 5000, 1000, now.AddDays(-1), 102, "Use a B-tree");
             Insert("ReplyPost", 5001, 1000, now.AddHours(-20), 101, "Or a hash");

@@ -1,0 +1,21 @@
+-- A few rows for the example to show. Dates are stored as 'yyyy-MM-dd HH:mm:ss'.
+INSERT INTO Forum VALUES (1, 'Tech Forum', 'http://tech.example/', NULL, NULL, NULL, 'f1');
+INSERT INTO Forum VALUES (2, 'Book Club', 'http://books.example/', NULL, NULL, NULL, 'f2');
+INSERT INTO Category VALUES (10, 1, 'Databases', 0, 'http://tech.example/db', 2, 'c10');
+INSERT INTO Category VALUES (11, 1, 'Languages', 0, NULL, 1, 'c11');
+INSERT INTO Category VALUES (20, 2, 'Novels', 0, 'http://books.example/novels', 1, 'c20');
+INSERT INTO AggreCategory VALUES (1, 'Computing', -1);
+INSERT INTO AggreCategory VALUES (2, 'Reading', -1);
+INSERT INTO AggreCategory VALUES (3, 'Databases', 1);
+INSERT INTO AggreCate2ForumCate VALUES (1, 1);
+INSERT INTO AggreCate2ForumCate VALUES (2, 2);
+INSERT INTO Author VALUES (100, 1, 'alice', 'a100');
+INSERT INTO Author VALUES (101, 2, 'bob', 'a101');
+INSERT INTO MainPost VALUES (1000, 10, 1, 100, 'How do indexes work?', 'B-trees or hashes?', 120, 2, '2026-11-02 09:00:00', '2026-11-20 18:30:00', '2026-11-20 18:30:00');
+INSERT INTO MainPost VALUES (1001, 11, 1, 100, 'Why generics?', 'Type safety.', 45, 0, '2026-11-05 12:00:00', '2026-11-05 12:00:00', '2026-11-05 12:00:00');
+INSERT INTO MainPost VALUES (1002, 20, 2, 101, 'A novel a month', 'What is next?', 80, 1, '2026-11-10 20:15:00', '2026-11-12 08:00:00', '2026-11-12 08:00:00');
+INSERT INTO ReplyPost VALUES (5000, 1000, '2026-11-20 10:00:00', 101, 'A B-tree, mostly.');
+INSERT INTO ReplyPost VALUES (5001, 1000, '2026-11-20 18:30:00', 100, 'Thanks!');
+INSERT INTO ReplyPost VALUES (5002, 1002, '2026-11-12 08:00:00', 100, 'Something short.');
+INSERT INTO PostPage VALUES (1, 1000, 1, 'http://tech.example/t/1000?page=1');
+INSERT INTO PostPage VALUES (2, 1000, 2, 'http://tech.example/t/1000?page=2');

@@ -381,7 +381,7 @@ namespace Fas.Stubs.SqlServer
         /// 'yyyy-MM-dd HH:mm:ss', and "select top n ..." becomes "select ... limit n" at the end of
         /// that select (inside the parentheses of a derived table).
         /// </summary>
-        public static string Translate(string sql)
+        private static string Translate(string sql)
         {
             string[] datePatterns = CultureInfo.CurrentCulture.DateTimeFormat.GetAllDateTimePatterns('G');
             sql = Regex.Replace(sql, "'((?:[^']|'')*)'", m =>

@@ -34,16 +34,18 @@ namespace Fas.DAL.SQLServer
         public Author GetById(int authorId)
         {
             strSql = "select * from Author where AuthorId = '" + authorId.ToString()+"'";
-            sdr = sqlDBServer.ExecuteReader(strSql);
-            // Returns on the first row and leaves the reader open. The email argument is always an
-            // empty string, and null is returned when no row matches.
-            while (sdr.Read())
+            // Returns on the first row, and null when no row matches; either way the using disposes
+            // the reader, which closes its connection. The email argument is always an empty string.
+            using (sdr = sqlDBServer.ExecuteReader(strSql))
+            {
+                while (sdr.Read())
                 {
-                // Ordinal 0 is the id, 2 the name and 1 the forum id. Notice the constructor takes
-                // them in the order 0, 2, 1.
-                return new Author(sdr.GetInt32(0), sdr.GetString(2),
-                    sdr.GetInt32(1),"");
+                    // Ordinal 0 is the id, 2 the name and 1 the forum id. Notice the constructor takes
+                    // them in the order 0, 2, 1.
+                    return new Author(sdr.GetInt32(0), sdr.GetString(2),
+                        sdr.GetInt32(1),"");
                 }
+            }
             return null;
             }
 
@@ -56,23 +58,26 @@ namespace Fas.DAL.SQLServer
             sdr = sqlDBServer.ExecuteReader(strSql);
             while (sdr.Read())
                 {
-                // Ordinal 3 is read without a null check, so a null in that column throws. The
-                // reader is never closed here.
+                // Ordinal 3 is read without a null check, so a null in that column throws.
                 list.Add(new Author(sdr.GetInt32(0), sdr.GetString(2),sdr.GetInt32(1),sdr.GetString(3)));
                 }
+            sdr.Close();
+            sdr.Dispose();
             return list;
                         }
 
         public IList<Author> GetAll()
         {
             IList<Author> list = new List<Author>();
-            // Loads every author with no paging. The reader stays open after the method returns.
+            // Loads every author with no paging.
             strSql = "select * from Author";
             sdr = sqlDBServer.ExecuteReader(strSql);
             while (sdr.Read())
             {
                 list.Add(new Author(sdr.GetInt32(0), sdr.GetString(2), sdr.GetInt32(1), sdr.GetString(3)));
             }
+            sdr.Close();
+            sdr.Dispose();
             return list;
         }
         #endregion

@@ -22,14 +22,15 @@ namespace Fas.DAL.SQLServer
         public IList<PostPage> GetByMainPostId(int mainPostId)
         {
             IList<PostPage> lResult = new List<PostPage>();
-            // Every column is read without null checks. This reader is never closed, so its
-            // connection is released only if SqlDBOperator releases it.
+            // Every column is read without null checks.
             strSql = "select * from PostPage where mainPostId = '" + mainPostId.ToString()+"'";
             sdr = sqlDBServer.ExecuteReader(strSql);
             while (sdr.Read())
             {
                 lResult.Add(new PostPage(sdr.GetInt32(0),sdr.GetInt32(1),sdr.GetInt32(2),sdr.GetString(3),""));
             }
+            sdr.Close();
+            sdr.Dispose();
             return lResult;
         }
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fas.DAL.SQLServer;
+using Fas.DBUtility;
 using Fas.Model;
 using Xunit;
 
@@ -35,6 +36,28 @@ namespace Fas.Tests
             Assert.Equal(new[] { 100, 101 }, dal.GetByName("alice").Select(a => a.AuthorId));
             Assert.Equal(new[] { 102 }, dal.GetByName("o'neil").Select(a => a.AuthorId));
             Assert.Equal(new[] { 100, 101, 102, 103 }, dal.GetAll().Select(a => a.AuthorId));
+        }
+
+        [Fact]
+        public void ReadersGiveBackTheirConnections()
+        {
+            // One pooled connection in all: a reader left open keeps it, and the next call times out.
+            string unpooled = Common.SqlCnn;
+            Common.SqlCnn = unpooled.Replace("Pooling=false", "Max Pool Size=1;Connect Timeout=1");
+            try
+            {
+                DALAuthor dal = new DALAuthor();
+                Assert.NotNull(dal.GetById(102));
+                Assert.Null(dal.GetById(99));
+                Assert.Equal(2, dal.GetByName("alice").Count);
+                Assert.Equal(4, dal.GetAll().Count);
+                Assert.Equal(2, new DALPostPage().GetByMainPostId(1000).Count);
+                Assert.Equal(2, new DALPostPage().GetByMainPostId(1000).Count);
+            }
+            finally
+            {
+                Common.SqlCnn = unpooled;
+            }
         }
 
         [Fact]

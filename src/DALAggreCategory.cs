@@ -231,20 +231,20 @@ namespace Fas.DAL.SQLServer
             // dayCount is negated to step back in time; dayCount 7 gives a cutoff of now minus
             // seven days.
             DateTime bfDateTime = DateTime.Now.AddDays(Convert.ToDouble(-dayCount));
-            // The cutoff is written using the current culture's date format, which SQL Server must
-            // parse the same way.
-            strSql = "Select count(*) from MainPost where PostUpdateTime > '" +
-                bfDateTime + "' " + sql;
-            nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
+            // The cutoff goes as a DateTime parameter, so no culture's date format is involved.
+            SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", System.Data.SqlDbType.DateTime, bfDateTime);
+            strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + sql;
+            nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
             int pageEndIndex = (nStart + nCount);
-            // The inner query takes the top nStart+nCount rows by views; the outer query then
-            // takes nCount of those with no ORDER BY. For example, with nStart 20 and nCount 10,
-            // the inner query takes 30 rows. The outer query has no ordering, so it is not certain
-            // to pick rows 21 to 30.
-            strSql = "Select top " + nCount.ToString() + " * from" +
-                "(select top " + pageEndIndex.ToString() + "* from MainPost where PostUpdateTime > '" + bfDateTime + "' " + sql +
-                "ORDER BY mainPostViewCount DESC) DERIVEDTBL";
-            sdr = sqlDBServer.ExecuteReader(strSql);
+            // The inner query numbers the rows by views from 1; the outer query keeps rows
+            // nStart+1 to nStart+nCount in that order. For example, with nStart 20 and nCount 10,
+            // it returns rows 21 to 30.
+            strSql = "Select * from" +
+                "(select *, ROW_NUMBER() OVER (ORDER BY mainPostViewCount DESC) AS RowNum from MainPost where PostUpdateTime > @SpanDate " + sql +
+                ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+            sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+                sqlDBServer.CreateNewParam("@StartNum", System.Data.SqlDbType.Int, nStart),
+                sqlDBServer.CreateNewParam("@EndNum", System.Data.SqlDbType.Int, pageEndIndex));
             MainPost mainpost = null;
             while (sdr.Read())
             {

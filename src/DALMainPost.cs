@@ -236,20 +236,22 @@ namespace Fas.DAL.SQLServer
 			// The window is measured back from the local clock. For example, dayCount 7 keeps
 			// posts whose PostUpdateTime falls within the past seven days.
 			spanDate = DateTime.Now.AddDays((double)(-dayCount));
-			strSql = "Select count(*) from MainPost where PostUpdateTime > '"
-				+ spanDate + "'";
+			// The cutoff goes as a DateTime parameter, so no culture's date format is involved.
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate";
 			// The count uses the same date filter as the page query below, so nTotal and the page
 			// describe the same set of posts.
-			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
-			// The inner query takes the first endNum ranked rows, and the outer query takes nCount
-			// of them. For example, nStart 20 and nCount 10 give endNum 30, so the inner query
-			// keeps 30 rows and the outer query returns 10.
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
+			// The inner query numbers the ranked rows from 1, and the outer query keeps rows
+			// nStart + 1 to endNum. For example, nStart 20 and nCount 10 give endNum 30, so the
+			// outer query returns ranks 21 to 30.
 			int endNum = nStart + nCount;
-			strSql = "Select top " + nCount.ToString() + " * from(select top "
-				+ endNum.ToString() + "* from MainPost where PostUpdateTime > '"
-				+ spanDate + "' ORDER BY mainPostViewCount DESC"
-				+ ") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY mainPostViewCount DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate"
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())
@@ -321,22 +323,28 @@ namespace Fas.DAL.SQLServer
 				}
 				i++;
 			}
+			// As in DALAggreCategory.GetMainPosts, a node with no categories gets no filter.
+			if (str.Length > 0)
+			{
+				str = "AND (" + str + ") ";
+			}
 			MainPost mainPost = null;
 			DateTime spanDate;
 			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			// The parentheses keep the OR list as one condition, so the date limit applies to
 			// every category rather than only to the first one.
-			strSql = "Select count(*) from MainPost where PostUpdateTime > '" + spanDate
-				+ "' AND (" + str + ")";
-			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + str;
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
 			int endNum = nStart + nCount;
 			// This query repeats the date and category filter used by the count, so nTotal matches
 			// the rows that can be paged through.
-			strSql = "Select top " + nCount.ToString() + " * from(select top "
-				+ endNum.ToString() + " * from MainPost where PostUpdateTime > '"
-				+ spanDate + "' AND (" + str + ") ORDER BY mainPostViewCount DESC"
-				+ ") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY mainPostViewCount DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate " + str
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())
@@ -439,20 +447,18 @@ namespace Fas.DAL.SQLServer
 			MainPost mainPost = null;
 			DateTime spanDate;
 			spanDate = DateTime.Now.AddDays((double)(-dayCount));
-			strSql = "Select count(*) from MainPost where PostUpdateTime > '"
-				+ spanDate + "'";
-			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate";
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
 			// Gives the same page arithmetic as above. For example, nStart 0 and nCount 15 give
 			// endNum 15, so the first 15 ranked rows come back.
 			int endNum = nStart + nCount;
-			strSql = "Select top "
-				+ nCount.ToString()
-				+ " * from(select top "
-				+ endNum.ToString()
-				+ "* from MainPost where PostUpdateTime > '" + spanDate
-				+ "' ORDER BY mainPostReplyCount DESC"
-				+ ") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY mainPostReplyCount DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate"
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())
@@ -524,20 +530,24 @@ namespace Fas.DAL.SQLServer
 				}
 				i++;
 			}
+			// As in DALAggreCategory.GetMainPosts, a node with no categories gets no filter.
+			if (str.Length > 0)
+			{
+				str = "AND (" + str + ") ";
+			}
 			MainPost mainPost = null;
 			DateTime spanDate;
 			spanDate = DateTime.Now.AddDays((double)(-dayCount));
-			strSql = "Select count(*) from MainPost where PostUpdateTime > '" + spanDate
-				+ "' AND (" + str + ")";
-			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + str;
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
 			int endNum = nStart + nCount;
-			strSql = "Select top " + nCount.ToString()
-				+ " * from(select top "
-				+ endNum.ToString()
-				+ "* from MainPost where PostUpdateTime > '"
-				+ spanDate + "' AND (" + str + ") ORDER BY mainPostReplyCount DESC"
-				+ ") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY mainPostReplyCount DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate " + str
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())
@@ -639,15 +649,16 @@ namespace Fas.DAL.SQLServer
 			MainPost mainPost = null;
 			DateTime spanDate;
 			spanDate = DateTime.Now.AddDays((double)(-dayCount));
-			strSql = "Select count(*) from MainPost where PostUpdateTime > '"
-				+ spanDate + "'";
-			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate";
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
 			int endNum = nStart + nCount;
-			strSql = "Select top " + nCount.ToString() + " " + "* from(select top "
-				+ endNum.ToString() + "* from MainPost where PostUpdateTime > '"
-				+ spanDate + "' ORDER BY PostUpdateTime DESC"
-				+ ") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY PostUpdateTime DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate"
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())
@@ -717,20 +728,24 @@ namespace Fas.DAL.SQLServer
 				}
 				i++;
 			}
+			// As in DALAggreCategory.GetMainPosts, a node with no categories gets no filter.
+			if (str.Length > 0)
+			{
+				str = "AND (" + str + ") ";
+			}
 			MainPost mainPost = null;
 			DateTime spanDate;
 			spanDate = DateTime.Now.AddDays((double)(-dayCount));
-			strSql = "Select count(*) from MainPost where PostUpdateTime > '" + spanDate
-				+ "' AND (" + str + ")";
-			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + str;
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
 			int endNum = nStart + nCount;
-			strSql = "Select top " + nCount.ToString()
-				+ " * from(select top "
-				+ endNum.ToString()
-				+ "* from MainPost where PostUpdateTime > '"
-				+ spanDate + "' AND (" + str + ") ORDER BY PostUpdateTime DESC"
-				+ ") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY PostUpdateTime DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate " + str
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())
@@ -833,13 +848,14 @@ namespace Fas.DAL.SQLServer
 			MainPost mainPost = null;
 			strSql = "Select count(*) from MainPost";
 			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql));
-			// For example, nStart 40 and nCount 20 give endNum 60, so the inner query keeps 60
-			// rows and the outer query returns 20.
+			// For example, nStart 40 and nCount 20 give endNum 60, so the outer query returns
+			// ranks 41 to 60.
 			int endNum = nStart + nCount;
-			strSql = "Select top " + nCount.ToString() + " " + "* from(select top "
-				+ endNum.ToString() + "* from MainPost ORDER BY LastSavedPostReplyTime DESC" +
-				") DERIVEDTBL";
-			sdr = sqlDBServer.ExecuteReader(strSql);
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY LastSavedPostReplyTime DESC) AS RowNum"
+				+ " from MainPost) DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
 			if (sdr == null)
 				return mainPostList;
 			while (sdr.Read())

@@ -57,12 +57,12 @@ namespace Fas.DBUtility
             }
         }
 
-        public object ExecuteScalar(string sql)
+        public object ExecuteScalar(string sql, params SqlCmdParam[] param)
         {
             using (SqlConnection cnn = new SqlConnection(connectionString))
             {
                 cnn.Open();
-                return CreateCommand(cnn, sql).ExecuteScalar();
+                return CreateCommand(cnn, sql, param).ExecuteScalar();
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Fas.DAL.SQLServer;
 using Fas.DBUtility;
@@ -103,6 +104,11 @@ namespace Fas.Tests
             Assert.Equal(new[] { 1001, 1000 }, Ids(page));
             Assert.Equal(4, total);
             Assert.Equal("alice", page[0].author.AuthorName);
+            // A later page starts at rank nStart + 1.
+            Assert.Equal(new[] { 1002, 1001 }, Ids(dal.GetByViewCount(1, 2, 7, out total)));
+            Assert.Equal(new[] { 1000, 1002 }, Ids(dal.GetByReplyCount(1, 2, 7, out total)));
+            Assert.Equal(new[] { 1000, 1001 }, Ids(dal.GetByUpdateTime(1, 2, 7, out total)));
+            Assert.Equal(new[] { 1002, 1003 }, Ids(dal.GetAll(2, 2, out total)));
         }
 
         [Fact]
@@ -120,6 +126,28 @@ namespace Fas.Tests
             Assert.Equal(2, total);
             Assert.Equal(new[] { 1002 }, Ids(new DALPost().GetPosByViewCount(0, 10, 7, 2, out total)));
             Assert.Equal(1, total);
+            // A later page starts at rank nStart + 1.
+            Assert.Equal(new[] { 1001 }, Ids(dal.GetByViewCount(1, 1, 7, 1, out total)));
+            Assert.Equal(new[] { 1000 }, Ids(dal.GetByReplyCount(1, 1, 7, 1, out total)));
+            Assert.Equal(new[] { 1001 }, Ids(dal.GetByUpdateTime(1, 1, 7, 1, out total)));
+            Assert.Equal(new[] { 1001 }, Ids(new DALAggreCategory().GetMainPosts(1, 1, 7, 1, out total)));
+        }
+
+        [Fact]
+        public void TheDayWindowHoldsUnderADayFirstCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                int total;
+                Assert.Equal(new[] { 1000, 1001 }, Ids(new DALAggreCategory().GetMainPosts(0, 10, 7, 1, out total)));
+                Assert.Equal(2, total);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -788,6 +788,67 @@ namespace Fas.DAL.SQLServer
 		}
 
 		/// <summary>
+		/// Same as GetByUpdateTime(nStart, nCount, dayCount, out nTotal), but the page and nTotal are
+		/// taken from one forum's posts.
+		/// </summary>
+		public IList<MainPost> GetByForumUpdateTime(int nStart, int nCount, int dayCount,
+			int forumId, out int nTotal)
+		{
+			IList<MainPost> mainPostList = new List<MainPost>();
+			MainPost mainPost = null;
+			DateTime spanDate;
+			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
+			SqlDBOperator.SqlCmdParam forumParam = sqlDBServer.CreateNewParam("@ForumId", SqlDbType.Int, forumId);
+			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate AND ForumId = @ForumId";
+			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam, forumParam));
+			int endNum = nStart + nCount;
+			strSql = "Select * from(select *, ROW_NUMBER() OVER (ORDER BY PostUpdateTime DESC) AS RowNum"
+				+ " from MainPost where PostUpdateTime > @SpanDate AND ForumId = @ForumId"
+				+ ") DERIVEDTBL where RowNum > @StartNum AND RowNum <= @EndNum ORDER BY RowNum";
+			sdr = sqlDBServer.ExecuteReader(strSql, dateParam, forumParam,
+				sqlDBServer.CreateNewParam("@StartNum", SqlDbType.Int, nStart),
+				sqlDBServer.CreateNewParam("@EndNum", SqlDbType.Int, endNum));
+			while (sdr.Read())
+			{
+				mainPost = new MainPost(sdr.GetInt32(0), sdr.GetDateTime(8),
+					sdr.GetDateTime(9), sdr.GetDateTime(10), "");
+				if (!sdr.IsDBNull(1))
+				{
+					mainPost.CategoryId = sdr.GetInt32(1);
+				}
+				if (!sdr.IsDBNull(2))
+				{
+					mainPost.ForumId = sdr.GetInt32(2);
+				}
+				if (!sdr.IsDBNull(3))
+				{
+					mainPost.AuthorId = sdr.GetInt32(3);
+				}
+				if (!sdr.IsDBNull(4))
+				{
+					mainPost.mainPostTitle = sdr.GetString(4);
+				}
+				if (!sdr.IsDBNull(5))
+				{
+					mainPost.mainPostContent = sdr.GetString(5);
+				}
+				if (!sdr.IsDBNull(6))
+				{
+					mainPost.mainPostViewCount = sdr.GetInt32(6);
+				}
+				if (!sdr.IsDBNull(7))
+				{
+					mainPost.mainPostReplyCount = sdr.GetInt32(7);
+				}
+				mainPostList.Add(mainPost);
+			}
+			sdr.Close();
+			sdr.Dispose();
+			return mainPostList;
+		}
+
+		/// <summary>
 		/// Returns every post, most recent reply first, using LastSavedPostReplyTime with no date
 		/// limit.
 		/// </summary>

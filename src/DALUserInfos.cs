@@ -30,10 +30,8 @@ namespace Fas.DAL.SQLServer
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
             DALAuthor author = new DALAuthor();
+            // nTotal is the count of recent posts that nStart and nCount page through.
             IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
-            // The total from GetByUpdateTime is thrown away, and nTotal is recounted as the number
-            // of users added to this page.
-            nTotal = 0;
             foreach (MainPost t_mp in lmp)
                         {
                 user = new UserInfos();
@@ -45,15 +43,13 @@ namespace Fas.DAL.SQLServer
                 if (!userInfos.Contains(user))
                 {
                     userInfos.Add(user);
-                    nTotal++;
                 }
                     }
             return userInfos;
                 }
 
         /// <summary>
-        /// The forum filter runs after paging, so a page can return fewer than nCount users, or
-        /// none, even when more posts in that forum exist.
+        /// The page, and nTotal, are taken from the forum's own recent posts.
         /// </summary>
         public IList<UserInfos> GetByUpdate(int nStart, int nCount, int dayCount, int forumId, out int nTotal)
                 {
@@ -62,8 +58,7 @@ namespace Fas.DAL.SQLServer
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
             DALAuthor author = new DALAuthor();
-            IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
-            nTotal = 0;
+            IList<MainPost> lmp = mp.GetByForumUpdateTime(nStart, nCount, dayCount, forumId, out nTotal);
             foreach (MainPost t_mp in lmp)
                 {
                 if (t_mp.ForumId == forumId)
@@ -75,7 +70,6 @@ namespace Fas.DAL.SQLServer
                     if (!userInfos.Contains(user))
                     {
                         userInfos.Add(user);
-                        nTotal++;
                     }
                 }
             }
@@ -92,7 +86,6 @@ namespace Fas.DAL.SQLServer
             // Posts are fetched by update time and sorted afterwards. Only the users on the
             // fetched page are ordered by post count; this is not a global ranking.
             IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
-            nTotal = 0;
             foreach (MainPost t_mp in lmp)
             {
                 user = new UserInfos();
@@ -102,7 +95,6 @@ namespace Fas.DAL.SQLServer
                 if (!userInfos.Contains(user))
                 {
                     userInfos.Add(user);
-                    nTotal++;
                 }
             }
             // List.Sort is not stable, so users with equal post counts may come back in any order.
@@ -117,8 +109,7 @@ namespace Fas.DAL.SQLServer
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
             DALAuthor author = new DALAuthor();
-            IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
-            nTotal = 0;
+            IList<MainPost> lmp = mp.GetByForumUpdateTime(nStart, nCount, dayCount, forumId, out nTotal);
             foreach (MainPost t_mp in lmp)
             {
                 if (t_mp.ForumId == forumId)
@@ -130,7 +121,6 @@ namespace Fas.DAL.SQLServer
                     if (!userInfos.Contains(user))
                     {
                         userInfos.Add(user);
-                        nTotal++;
                     }
                 }
             }

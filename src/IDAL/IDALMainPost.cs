@@ -20,6 +20,7 @@ namespace Fas.IDAL
         IList<MainPost> GetByUpdateTime();
         IList<MainPost> GetByUpdateTime(int nStart, int nCount, int dayCount, out int nTotal);
         IList<MainPost> GetByUpdateTime(int nStart, int nCount, int dayCount, int aggreCateId, out int nTotal);
+        IList<MainPost> GetByForumUpdateTime(int nStart, int nCount, int dayCount, int forumId, out int nTotal);
         IList<MainPost> GetAll();
         IList<MainPost> GetAll(int nStart, int nCount, out int nTotal);
     }

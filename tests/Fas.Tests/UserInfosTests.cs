@@ -24,7 +24,7 @@ namespace Fas.Tests
             int total;
             IList<UserInfos> users = new DALUserInfos().GetByUpdate(0, 10, 7, out total);
             Assert.Equal(new[] { 101, 100 }, Ids(users));
-            Assert.Equal(2, total);
+            Assert.Equal(3, total);
             Assert.Equal(new[] { 1000, 1001 }, users[1].mainPost.Select(p => p.PostId));
             Assert.Equal(new[] { 5001 }, users[0].replyPost.Select(r => r.ReplyPostId));
         }
@@ -35,11 +35,14 @@ namespace Fas.Tests
             DALUserInfos dal = new DALUserInfos();
             int total;
             Assert.Equal(new[] { 100, 101 }, Ids(dal.GetByPostCount(0, 10, 7, out total)));
-            Assert.Equal(2, total);
+            Assert.Equal(3, total);
             Assert.Equal(new[] { 100 }, Ids(dal.GetByPostCount(0, 10, 7, 1, out total)));
-            Assert.Equal(1, total);
+            Assert.Equal(2, total);
             Assert.Equal(new[] { 101 }, Ids(dal.GetByUpdate(0, 10, 7, 2, out total)));
             Assert.Equal(1, total);
+            // Post 1002 of forum 2 is the newest: the first page of forum 1 is still post 1000.
+            Assert.Equal(new[] { 100 }, Ids(dal.GetByUpdate(0, 1, 7, 1, out total)));
+            Assert.Equal(2, total);
         }
 
         [Fact]

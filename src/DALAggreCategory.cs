@@ -60,7 +60,7 @@ namespace Fas.DAL.SQLServer
                 };
 
             bool b = false;
-            if (sqlDBServer.ExecuteNonQuery(strSql.ToString(), param) > 0)
+            if (sqlDBServer.ExecuteNonQuery(strSql, param) > 0)
             {
                 b = true;
             }
@@ -230,7 +230,7 @@ namespace Fas.DAL.SQLServer
             }
             // dayCount is negated to step back in time; dayCount 7 gives a cutoff of now minus
             // seven days.
-            DateTime bfDateTime = DateTime.Now.AddDays(Convert.ToDouble(-dayCount));
+            DateTime bfDateTime = DateTime.Now.AddDays(-dayCount);
             // The cutoff goes as a DateTime parameter, so no culture's date format is involved.
             SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", System.Data.SqlDbType.DateTime, bfDateTime);
             strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + sql;

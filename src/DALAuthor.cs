@@ -54,7 +54,7 @@ namespace Fas.DAL.SQLServer
             IList<Author> list = new List<Author>();
             // Single quotes are doubled so the name stays inside the literal. Several authors may
             // share a name, one per forum.
-            strSql = "select * from Author where AuthorName = '" + authorName.ToString().Replace("'", "''") + "'";
+            strSql = "select * from Author where AuthorName = '" + authorName.Replace("'", "''") + "'";
             sdr = sqlDBServer.ExecuteReader(strSql);
             while (sdr.Read())
                 {

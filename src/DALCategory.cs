@@ -39,7 +39,7 @@ namespace Fas.DAL.SQLServer
         public IList<Category> GetByForumId(string forumId)
         {
             IList<Category> lResult = new List<Category>();
-            strSql = "select * from Category where ForumId = '" + forumId.ToString().Replace("'", "''") + "'";
+            strSql = "select * from Category where ForumId = '" + forumId.Replace("'", "''") + "'";
             sdr = sqlDBServer.ExecuteReader(strSql);
             Category category = null;
             while (sdr.Read())

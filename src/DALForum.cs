@@ -51,8 +51,8 @@ namespace Fas.DAL.SQLServer
         {
             IList<Forum> lResult = new List<Forum>();
             // Doubling single quotes keeps a name such as O'Brien inside the string literal. A
-            // null name throws at ToString before any query runs.
-            strSql = "select * from Forum where ForumName = '" + forumName.ToString().Replace("'", "''") + "'";
+            // null name throws at Replace before any query runs.
+            strSql = "select * from Forum where ForumName = '" + forumName.Replace("'", "''") + "'";
             sdr = sqlDBServer.ExecuteReader(strSql);
             Forum f = null;
             while (sdr.Read())

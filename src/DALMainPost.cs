@@ -235,7 +235,7 @@ namespace Fas.DAL.SQLServer
 			DateTime spanDate;
 			// The window is measured back from the local clock. For example, dayCount 7 keeps
 			// posts whose PostUpdateTime falls within the past seven days.
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			// The cutoff goes as a DateTime parameter, so no culture's date format is involved.
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate";
@@ -330,7 +330,7 @@ namespace Fas.DAL.SQLServer
 			}
 			MainPost mainPost = null;
 			DateTime spanDate;
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			// The parentheses keep the OR list as one condition, so the date limit applies to
 			// every category rather than only to the first one.
@@ -446,7 +446,7 @@ namespace Fas.DAL.SQLServer
 			IList<MainPost> mainPostList = new List<MainPost>();
 			MainPost mainPost = null;
 			DateTime spanDate;
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate";
 			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
@@ -537,7 +537,7 @@ namespace Fas.DAL.SQLServer
 			}
 			MainPost mainPost = null;
 			DateTime spanDate;
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + str;
 			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
@@ -648,7 +648,7 @@ namespace Fas.DAL.SQLServer
 			IList<MainPost> mainPostList = new List<MainPost>();
 			MainPost mainPost = null;
 			DateTime spanDate;
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate";
 			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
@@ -735,7 +735,7 @@ namespace Fas.DAL.SQLServer
 			}
 			MainPost mainPost = null;
 			DateTime spanDate;
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate " + str;
 			nTotal = Convert.ToInt32(sqlDBServer.ExecuteScalar(strSql, dateParam));
@@ -797,7 +797,7 @@ namespace Fas.DAL.SQLServer
 			IList<MainPost> mainPostList = new List<MainPost>();
 			MainPost mainPost = null;
 			DateTime spanDate;
-			spanDate = DateTime.Now.AddDays((double)(-dayCount));
+			spanDate = DateTime.Now.AddDays(-dayCount);
 			SqlDBOperator.SqlCmdParam dateParam = sqlDBServer.CreateNewParam("@SpanDate", SqlDbType.DateTime, spanDate);
 			SqlDBOperator.SqlCmdParam forumParam = sqlDBServer.CreateNewParam("@ForumId", SqlDbType.Int, forumId);
 			strSql = "Select count(*) from MainPost where PostUpdateTime > @SpanDate AND ForumId = @ForumId";

@@ -59,12 +59,7 @@ namespace Fas.DAL.SQLServer
                 sqlDBServer.CreateNewParam(ParentId_Col, System.Data.SqlDbType.Int, aggreCate.ParentId )
                 };
 
-            bool b = false;
-            if (sqlDBServer.ExecuteNonQuery(strSql, param) > 0)
-            {
-                b = true;
-            }
-            return b;
+            return sqlDBServer.ExecuteNonQuery(strSql, param) > 0;
         }
 
         /// <summary>
@@ -169,7 +164,6 @@ namespace Fas.DAL.SQLServer
         public IList<Category> GetCategories(int aggreCateId)
         {
             IList<Category> results = new List<Category>();
-            DALCategory dalCategory = new DALCategory();
             IList<Forum> forums = this.GetForums(aggreCateId);
             foreach (Forum forum in forums)
             {

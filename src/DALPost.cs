@@ -25,7 +25,6 @@ namespace Fas.DAL.SQLServer
         {
             IList<PostDetail> poses = new List<PostDetail>();
             DALMainPost mainPost = new DALMainPost();
-            DALReplyPost replyPost = new DALReplyPost();
             PostDetail pd = null;
             IList<MainPost> mp = mainPost.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost p in mp)
@@ -44,7 +43,6 @@ namespace Fas.DAL.SQLServer
         {
             IList<PostDetail> poses = new List<PostDetail>();
             DALMainPost mainPost = new DALMainPost();
-            DALReplyPost replyPost = new DALReplyPost();
             PostDetail pd = null;
             IList<MainPost> mp = mainPost.GetByViewCount(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost p in mp)
@@ -65,7 +63,6 @@ namespace Fas.DAL.SQLServer
             IList<PostDetail> poses = new List<PostDetail>();
             PostDetail postDetail = null;
             DALAggreCategory aggreCategory = new DALAggreCategory();
-            DALReplyPost replyPost = new DALReplyPost();
             IList<MainPost> lmp = aggreCategory.GetMainPosts(nStart, nCount, dayCount, aggreCateId, out nTotal);
             foreach (MainPost p in lmp)
             {
@@ -85,7 +82,6 @@ namespace Fas.DAL.SQLServer
         {
             IList<PostDetail> poses = new List<PostDetail>();
             DALMainPost mainPost = new DALMainPost();
-            DALReplyPost replyPost = new DALReplyPost();
             PostDetail pd = null;
             IList<MainPost> mp = mainPost.GetByReplyCount(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost p in mp)
@@ -105,8 +101,6 @@ namespace Fas.DAL.SQLServer
         {
             IList<PostDetail> poses = new List<PostDetail>();
             DALMainPost mainPost = new DALMainPost();
-            DALReplyPost replyPost = new DALReplyPost();
-            DALPostPage postPage = new DALPostPage();
             PostDetail pd = null;
             IList<MainPost> mp = mainPost.GetAll(nStart, nCount, out nTotal);
             foreach (MainPost p in mp)

@@ -23,17 +23,17 @@ namespace Fas.DAL.SQLServer
         /// </summary>
         public IList<PostDetail> GetPostByUpdate(int nStart, int nCount, int dayCount, out int nTotal)
         {
-            IList<PostDetail> poses = new List<PostDetail>();
-            DALMainPost mainPost = new DALMainPost();
+            IList<PostDetail> postDetails = new List<PostDetail>();
+            DALMainPost dalMainPost = new DALMainPost();
             PostDetail pd = null;
-            IList<MainPost> mp = mainPost.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
+            IList<MainPost> mp = dalMainPost.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost p in mp)
             {
                 pd = new PostDetail();
                 pd.mainPost = p;
-                poses.Add(pd);
+                postDetails.Add(pd);
             }
-            return poses;
+            return postDetails;
         }
 
         /// <summary>
@@ -41,17 +41,17 @@ namespace Fas.DAL.SQLServer
         /// </summary>
         public IList<PostDetail> GetPostByViewCount(int nStart, int nCount, int dayCount, out int nTotal)
         {
-            IList<PostDetail> poses = new List<PostDetail>();
-            DALMainPost mainPost = new DALMainPost();
+            IList<PostDetail> postDetails = new List<PostDetail>();
+            DALMainPost dalMainPost = new DALMainPost();
             PostDetail pd = null;
-            IList<MainPost> mp = mainPost.GetByViewCount(nStart, nCount, dayCount, out nTotal);
+            IList<MainPost> mp = dalMainPost.GetByViewCount(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost p in mp)
             {
                 pd = new PostDetail();
                 pd.mainPost = p;
-                poses.Add(pd);
+                postDetails.Add(pd);
             }
-            return poses;
+            return postDetails;
         }
 
         /// <summary>
@@ -60,17 +60,17 @@ namespace Fas.DAL.SQLServer
         /// </summary>
         public IList<PostDetail> GetPosByViewCount(int nStart, int nCount, int dayCount, int aggreCateId, out int nTotal)
         {
-            IList<PostDetail> poses = new List<PostDetail>();
+            IList<PostDetail> postDetails = new List<PostDetail>();
             PostDetail postDetail = null;
-            DALAggreCategory aggreCategory = new DALAggreCategory();
-            IList<MainPost> lmp = aggreCategory.GetMainPosts(nStart, nCount, dayCount, aggreCateId, out nTotal);
+            DALAggreCategory dalAggreCategory = new DALAggreCategory();
+            IList<MainPost> lmp = dalAggreCategory.GetMainPosts(nStart, nCount, dayCount, aggreCateId, out nTotal);
             foreach (MainPost p in lmp)
             {
                 postDetail = new PostDetail();
                 postDetail.mainPost = p;
-                poses.Add(postDetail);
+                postDetails.Add(postDetail);
             }
-            return poses;
+            return postDetails;
 
         }
 
@@ -80,17 +80,17 @@ namespace Fas.DAL.SQLServer
         /// </summary>
         public IList<PostDetail> GetPostByReplyCount(int nStart, int nCount, int dayCount, out int nTotal)
         {
-            IList<PostDetail> poses = new List<PostDetail>();
-            DALMainPost mainPost = new DALMainPost();
+            IList<PostDetail> postDetails = new List<PostDetail>();
+            DALMainPost dalMainPost = new DALMainPost();
             PostDetail pd = null;
-            IList<MainPost> mp = mainPost.GetByReplyCount(nStart, nCount, dayCount, out nTotal);
+            IList<MainPost> mp = dalMainPost.GetByReplyCount(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost p in mp)
             {
                 pd = new PostDetail();
                 pd.mainPost = p;
-                poses.Add(pd);
+                postDetails.Add(pd);
             }
-            return poses;
+            return postDetails;
         }
 
 
@@ -99,17 +99,17 @@ namespace Fas.DAL.SQLServer
         /// </summary>
         public IList<PostDetail> GetAllPosts(int nStart, int nCount, out int nTotal)
         {
-            IList<PostDetail> poses = new List<PostDetail>();
-            DALMainPost mainPost = new DALMainPost();
+            IList<PostDetail> postDetails = new List<PostDetail>();
+            DALMainPost dalMainPost = new DALMainPost();
             PostDetail pd = null;
-            IList<MainPost> mp = mainPost.GetAll(nStart, nCount, out nTotal);
+            IList<MainPost> mp = dalMainPost.GetAll(nStart, nCount, out nTotal);
             foreach (MainPost p in mp)
             {
                 pd = new PostDetail();
                 pd.mainPost = p;
-                poses.Add(pd);
+                postDetails.Add(pd);
             }
-            return poses;
+            return postDetails;
         }
 
     }

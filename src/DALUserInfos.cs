@@ -29,13 +29,13 @@ namespace Fas.DAL.SQLServer
             UserInfos user = null;
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
-            DALAuthor author = new DALAuthor();
+            DALAuthor dalAuthor = new DALAuthor();
             // nTotal is the count of recent posts that nStart and nCount page through.
             IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost t_mp in lmp)
                         {
                 user = new UserInfos();
-                user.userInfo = author.GetById(t_mp.AuthorId);
+                user.userInfo = dalAuthor.GetById(t_mp.AuthorId);
                 user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
                 user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
                 // Contains uses UserInfos equality. Each UserInfos is newly created, so duplicate
@@ -57,14 +57,14 @@ namespace Fas.DAL.SQLServer
             UserInfos user = null;
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
-            DALAuthor author = new DALAuthor();
+            DALAuthor dalAuthor = new DALAuthor();
             IList<MainPost> lmp = mp.GetByForumUpdateTime(nStart, nCount, dayCount, forumId, out nTotal);
             foreach (MainPost t_mp in lmp)
                 {
                 if (t_mp.ForumId == forumId)
                 {
                     user = new UserInfos();
-                    user.userInfo = author.GetById(t_mp.AuthorId);
+                    user.userInfo = dalAuthor.GetById(t_mp.AuthorId);
                     user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
                     user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
                     if (!userInfos.Contains(user))
@@ -82,14 +82,14 @@ namespace Fas.DAL.SQLServer
             UserInfos user = null;
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
-            DALAuthor author = new DALAuthor();
+            DALAuthor dalAuthor = new DALAuthor();
             // Posts are fetched by update time and sorted afterwards. Only the users on the
             // fetched page are ordered by post count; this is not a global ranking.
             IList<MainPost> lmp = mp.GetByUpdateTime(nStart, nCount, dayCount, out nTotal);
             foreach (MainPost t_mp in lmp)
             {
                 user = new UserInfos();
-                user.userInfo = author.GetById(t_mp.AuthorId);
+                user.userInfo = dalAuthor.GetById(t_mp.AuthorId);
                 user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
                 user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
                 if (!userInfos.Contains(user))
@@ -108,14 +108,14 @@ namespace Fas.DAL.SQLServer
             UserInfos user = null;
             DALMainPost mp = new DALMainPost();
             DALReplyPost rp = new DALReplyPost();
-            DALAuthor author = new DALAuthor();
+            DALAuthor dalAuthor = new DALAuthor();
             IList<MainPost> lmp = mp.GetByForumUpdateTime(nStart, nCount, dayCount, forumId, out nTotal);
             foreach (MainPost t_mp in lmp)
             {
                 if (t_mp.ForumId == forumId)
                 {
                     user = new UserInfos();
-                    user.userInfo = author.GetById(t_mp.AuthorId);
+                    user.userInfo = dalAuthor.GetById(t_mp.AuthorId);
                     user.mainPost = mp.GetByAuthor(t_mp.AuthorId);
                     user.replyPost = rp.GetByAuthorId(t_mp.AuthorId);
                     if (!userInfos.Contains(user))

@@ -35,7 +35,7 @@ namespace Fas.DAL.SQLServer
         {
             strSql = "select * from Author where AuthorId = '" + authorId.ToString()+"'";
             // Returns on the first row, and null when no row matches; either way the using disposes
-            // the reader, which closes its connection. The email argument is always an empty string.
+            // the reader, which closes its connection. The rowguid argument is always an empty string.
             using (sdr = sqlDBServer.ExecuteReader(strSql))
             {
                 while (sdr.Read())

@@ -19,10 +19,10 @@ namespace Fas.DAL.SQLServer
         /// <summary>
         /// Returns null when no row matches; if several rows match, the last one read wins.
         /// </summary>
-        public ForumClassification GetById(int classifcationId)
+        public ForumClassification GetById(int classificationId)
         {
             ForumClassification fc = null;
-            strSql = "select * from ForumClassification where ClassificationId = '" + classifcationId.ToString() + "'";
+            strSql = "select * from ForumClassification where ClassificationId = '" + classificationId.ToString() + "'";
             sdr = sqlDBServer.ExecuteReader(strSql);
             while(sdr.Read())
             {
